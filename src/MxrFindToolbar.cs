@@ -20,6 +20,14 @@ namespace Obtaza.MxRules.Win.Controls
 			private string m_sNotFilterExpression = "";
 			public MxrToolbarEventArgs() {}
 
+			public MxrToolbarEventArgs(string filterField, string filterValue, string filterExpression, string notFilterExpression)
+			{
+				m_sFilterField = filterField;
+				m_sFilterValue = filterValue;
+				m_sFilterExpression = filterExpression;
+				m_sNotFilterExpression = notFilterExpression;
+			}
+
 			public string FilterField
 			{
 				get { return m_sFilterField; }
@@ -67,9 +75,9 @@ namespace Obtaza.MxRules.Win.Controls
 
 			SetStyle(System.Windows.Forms.ControlStyles.SupportsTransparentBackColor, true);
 
-			// Both LostFocus and Leave raise ControlLeave, so a host can receive two notifications
-			// for a single exit and should handle repeats.
-			LostFocus += new EventHandler(MxrFindToolbar_LostFocus);
+			// Mono sizes a hosted text box by its text, which leaves an empty value box no width.
+			txtValue.TextBox.MinimumSize = new System.Drawing.Size(120, 0);
+
 			Leave += new EventHandler(MxrFindToolbar_Leave);
 		}
 
@@ -243,11 +251,6 @@ namespace Obtaza.MxRules.Win.Controls
 			OnControlLeave(new MxrControlLeaveEventArgs(true));
 		}
 
-		private void MxrFindToolbar_LostFocus(object sender, EventArgs e)
-		{
-			OnControlLeave(new MxrControlLeaveEventArgs(true));
-		}
-
 		protected virtual void OnFindEntityChange(MxrToolbarEventArgs e)
 		{
 			if (FindEntityChange != null)
@@ -263,7 +266,15 @@ namespace Obtaza.MxRules.Win.Controls
 		public ArrayList FindEntities
 		{
 			get { return m_alRowDefs; }
-			set { m_alRowDefs = value; }
+			set
+			{
+				m_alRowDefs = value;
+				cboEntity.Items.Clear();
+				foreach (DataTable dt in m_alRowDefs)
+					cboEntity.Items.Add(dt.TableName);
+				SetUIForEntityCount();
+				CurrentFindEntityIndex = FirstEntry;
+			}
 		}
 
 		public bool FieldHasFocus
@@ -339,6 +350,9 @@ namespace Obtaza.MxRules.Win.Controls
 
 		public void ClickGo()
 		{
+			string sTag = GetFieldTagForSelectedField();
+			string sValue = "'" + txtValue.Text.Replace("'", "''") + "'";
+			OnGo(new MxrToolbarEventArgs(sTag, txtValue.Text, sTag + " = " + sValue, sTag + " <> " + sValue));
 		}
 
 		public string GetCurrentFieldTag()
@@ -361,7 +375,17 @@ namespace Obtaza.MxRules.Win.Controls
 			if (idx == -1)
 				idx = 0;
 
+			dv = GetFieldsForSelectedEntity();
+			s = dv[idx]["Tag"].ToString();
 			return s;
+		}
+
+		/// <summary>
+		/// Each row of the selected entity's table is one searchable field.
+		/// </summary>
+		private DataView GetFieldsForSelectedEntity()
+		{
+			return ((DataTable)FindEntities[CurrentFindEntityIndex]).DefaultView;
 		}
 
 		private void SetUIForEntityCount()
@@ -382,6 +406,7 @@ namespace Obtaza.MxRules.Win.Controls
 
 		private void btnGo_Click(object sender, System.EventArgs e)
 		{
+			ClickGo();
 		}
 		
 		/// <summary>
@@ -402,6 +427,13 @@ namespace Obtaza.MxRules.Win.Controls
 		private void cboEntity_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			txtValue.Clear();
+
+			cboField.Items.Clear();
+			foreach (DataRowView drv in GetFieldsForSelectedEntity())
+				cboField.Items.Add(drv["Caption"]);
+			cboField.SelectedIndex = 0;
+
+			OnFindEntityChange(new MxrToolbarEventArgs());
 		}
 	}
 }
