@@ -50,8 +50,9 @@ namespace Obtaza.MxRules.Win.Controls.Example
 
 			toolbar.FindEntityChange += delegate
 			{
-				data[toolbar.CurrentFindEntityIndex].DefaultView.RowFilter = "";
-				grid.DataSource = data[toolbar.CurrentFindEntityIndex].DefaultView;
+				DataView view = data[toolbar.CurrentFindEntityIndex].DefaultView;
+				view.RowFilter = "";
+				grid.DataSource = view;
 				toolbar.ClearResultCount();
 			};
 			toolbar.Go += delegate(object sender, MxrFindToolbar.MxrToolbarEventArgs e)
