@@ -409,14 +409,11 @@ namespace Obtaza.MxRules.Win.Controls
 			ClickGo();
 		}
 		
-		/// <summary>
-		/// Character 13 is the Enter key, which behaves like pressing Go.
-		/// </summary>
 		private void txtValue_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
 			// If user presses "Enter" key, then we will do the same as hitting
 			// the "Go" button.
-			if (e.KeyChar == 13)
+			if (e.KeyChar == (char)Keys.Enter)
 				ClickGo();
 		}
 
