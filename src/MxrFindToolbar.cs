@@ -367,17 +367,13 @@ namespace Obtaza.MxRules.Win.Controls
 
 		string GetFieldTagForSelectedField()
 		{
-			string s = "";
-			DataView dv = null;
 			int idx = cboField.SelectedIndex;
 
 			// With no field selected, the first field is used.
 			if (idx == -1)
 				idx = 0;
 
-			dv = GetFieldsForSelectedEntity();
-			s = dv[idx]["Tag"].ToString();
-			return s;
+			return GetFieldsForSelectedEntity()[idx]["Tag"].ToString();
 		}
 
 		/// <summary>
